@@ -6,7 +6,7 @@ namespace Verse
 {
     public class MapCondition_Zombies : MapCondition
     {
-        public static bool isAirborne;
+        public bool isAirborne;
 
         private int airborneTick = Find.TickManager.TicksGame;
         private int ticksSinceLastSpawn;
@@ -25,8 +25,6 @@ namespace Verse
             // The duration is effectively endless, and Expired also always returns false.
             duration = 999999999;
 
-            // isAirborne is static, so it is shared by every instance. Constructing a new
-            // condition resets it for all of them.
             isAirborne = false;
             setCorpsesGreen = false;
 
@@ -147,10 +145,10 @@ namespace Verse
             base.ExposeData();
 
             Scribe_Values.LookValue(ref airborneTick, "airborneTick", Find.TickManager.TicksGame);
-            // The static flag is saved so the airborne state survives a reload.
+            // The flag is saved so the airborne state survives a reload.
             Scribe_Values.LookValue(ref isAirborne, "isAirborne");
             Scribe_Values.LookValue(ref ticksUntilNextZombieRaid, "ticksUntilNextZombieRaid",
-                Find.TickManager.TicksGame);
+                ticksUntilNextZombieRaid);
         }
     }
 }
